@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using Maps.Plugins.ViewModels.EdsAcquisitionsParameters;
+
+namespace Maps.Plugins.Views.Controls.EdsAcquisitionParameters
+{
+    public partial class EdsElementsSelectionView : UserControl
+    {
+        public EdsElementsSelectionView()
+        {
+            InitializeComponent();
+
+            DataContextChanged += (sender, args) =>
+            {
+                var ds = DataContext as EdsElementsSelectionViewModel;
+                if (ds != null)
+                {
+                    RestoreButtons(ds.SelectedElements);
+                }
+            };
+        }
+
+        /// <summary>
+        /// Only enabled toggle buttons whose content is a string are indexed, keyed by that
+        /// content; a duplicate symbol makes Add throw.
+        /// </summary>
+        private void RestoreButtons(List<string> previousElements)
+        {
+            var elementButtons = new Dictionary<string, ToggleButton>();
+            foreach (var child in containingGrid.Children)
+            {
+                var test1 = child as ToggleButton;
+                if (test1 != null && test1.IsEnabled)
+                {
+                    elementButtons.Add((string) test1.Content, test1);
+                }
+            }
+
+            foreach (var element in previousElements)
+            {
+                // Every previously selected element must have an enabled button here, otherwise
+                // the dictionary lookup throws.
+                elementButtons[element].IsChecked = true;
+            }
+        }
+    }
+}

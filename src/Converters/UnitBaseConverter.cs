@@ -1,0 +1,69 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+using Rendario.Types;
+
+namespace Maps.Plugins.Views.Converters
+{
+    /// <summary>
+    /// Binds a unit-bearing value to text and parses typed text back into a value, with an optional
+    /// unit.
+    /// </summary>
+    public class UnitBaseConverter<TUnitClass, TUnitType> : IValueConverter
+        where TUnitClass : UnitDefinition
+        where TUnitType : UnitBase<TUnitClass, TUnitType>, new()
+    {
+        #region IValueConverter Members
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (value != null)
+            {
+                TUnitType ul = (TUnitType)value;
+                return ul.ToString();
+            }
+            // Null input yields a new default unit object, not a string.
+            return new TUnitType();
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (value != null)
+            {
+                try
+                {
+                    // A non-string value throws InvalidCastException, which the FormatException
+                    // handler does not catch.
+                    string inputString = (string)value;
+                    double convertedValue;
+                    TUnitClass unitClass;
+                    bool couldParse = UnitBase<TUnitClass, TUnitType>.ParseForValueAndUnit(inputString, out convertedValue, out unitClass);
+
+                    if (couldParse)
+                    {
+                        // parse succesful, return the value
+                        TUnitType convertedUnity = new TUnitType();
+                        convertedUnity.SetValue(convertedValue, unitClass);
+                        return convertedUnity;
+                    }
+                    // Text with no recognised unit but a valid number takes the type's
+                    // DefaultUnit.
+                    if (unitClass == null && !Double.IsNaN(convertedValue))
+                    {
+                        // parse succesful without an unit, set it to default
+                        TUnitType convertedUnity = new TUnitType();
+                        convertedUnity.SetValue(convertedValue, convertedUnity.DefaultUnit);
+                        return convertedUnity;
+                    }
+                }
+                catch (FormatException) { }
+                // Returning null, and not DependencyProperty.UnsetValue, passes null on to the
+                // binding source.
+                return null; // couldn't parse, do not convert value
+            }
+            return null;
+        }
+
+        #endregion IValueConverter Members
+    }
+}

@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Windows.Data;
+using Rendario.Types;
+
+namespace Maps.Plugins.Views.Converters
+{
+    /// <summary>
+    /// Formats a voltage, or each voltage in a sequence, with at most one decimal place, and parses
+    /// typed text back into a Volt.
+    /// </summary>
+    [ValueConversion(typeof(Volt), typeof(String))]
+    public class VoltageConverter : IValueConverter
+    {
+        #region IValueConverter Members
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (value is Volt)
+            {
+                Volt ul = (Volt)value;
+                return ul.ToString("0.#");
+            }
+
+            // Sequences return a list of strings, for use as items of a list control.
+            if (value is IEnumerable<Volt>)
+            {
+                List<string> VoltCollection = new List<string>();
+                IEnumerable<Volt> VoltCollections = value as IEnumerable<Volt>;
+                foreach (Volt Volts in VoltCollections)
+                {
+                    VoltCollection.Add(Volts.ToString("0.#"));
+                }
+                return VoltCollection;
+            }
+
+            // Anything else, including null, shows as empty text.
+            return string.Empty;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (value != null)
+            {
+                try
+                {
+                    string inputString = (string)value;
+                    // normalize the input, accept the group separator as decimal separator
+                    inputString = inputString.Replace(CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator, CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+
+                    double convertedValue;
+                    VoltUnit unitClass;
+                    bool couldParse = Volt.ParseForValueAndUnit(inputString, out convertedValue, out unitClass);
+
+                    if (couldParse)
+                    {
+                        // parse succesful, return the value
+                        Volt convertedUnity = new Volt(convertedValue, unitClass);
+                        return convertedUnity;
+                    }
+                    else if (unitClass == null && !Double.IsNaN(convertedValue))
+                    {
+                        // parse succesful without an unit, set it to kilovolts
+                        Volt convertedUnity = new Volt(convertedValue, VoltUnit.Kilovolts);
+                        return convertedUnity;
+                    }
+                }
+                catch (FormatException) { }
+                return null; // couldn't parse, do not convert value
+            }
+            return null;
+        }
+
+        #endregion IValueConverter Members
+    }
+}
