@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Data;
 using Maps.Plugins.Interfaces.Services.DialogFactoryService;
 using Maps.Plugins.Interfaces.Services.DialogFactoryService.Dialogs;
+using MessageDialog = Maps.Plugins.Interfaces.Services.DialogFactoryService.Dialogs.MessageDialog;
 
 namespace Maps.Plugins.Views.Converters
 {
@@ -23,7 +24,7 @@ namespace Maps.Plugins.Views.Converters
         {
             switch ((MessageDialog.DialogIcon)value)
             {
-                case (MessageDialog.DialogIcon.Information):
+                case (MessageDialog.DialogIcon.Info):
                     // FindResource throws when the key is not found in the window's resource
                     // scope.
                     return mainWindow.FindResource("status.info.circular.colored.img");

@@ -81,10 +81,10 @@ namespace Maps.Plugins.Views.Services.DialogService
 
 		public MessageDialog.Result ShowMessage(string title, string message, params object[] messageArgs)
 		{
-			return ShowMessage(title, MessageDialog.ButtonPreset.Ok, MessageDialog.DialogIcon.Info, message, messageArgs);
+			return ShowMessage(title, MessageDialog.ButtonPreset.OkOnly, MessageDialog.DialogIcon.Info, message, messageArgs);
 		}
 
-		public MessageDialog.Result ShowMessage(string title, string message, MessageDialog.ButtonPreset buttons = MessageDialog.ButtonPreset.Ok, MessageDialog.DialogIcon dialogIcon = MessageDialog.DialogIcon.Info)
+		public MessageDialog.Result ShowMessage(string title, string message, MessageDialog.ButtonPreset buttons = MessageDialog.ButtonPreset.OkOnly, MessageDialog.DialogIcon dialogIcon = MessageDialog.DialogIcon.Info)
 		{
 			return ShowMessage(title, buttons, dialogIcon, message);
 		}

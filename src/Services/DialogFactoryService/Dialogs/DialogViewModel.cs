@@ -1,5 +1,6 @@
 using Maps.Common.Services;
 using Maps.Plugins.Interfaces.Services.DialogFactoryService.Dialogs;
+using Maps.Plugins.Interfaces.Services.DialogFactoryService.Dialogs.MessageDialog;
 using Maps.Plugins.Interfaces.Services.ViewLookupService;
 
 namespace Maps.Plugins.Views.Services.DialogFactoryService.Dialogs
@@ -12,7 +13,7 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.Dialogs
         /// <summary>
         /// Defaults to Cancel, so a dialog dismissed without any explicit choice reports Cancel.
         /// </summary>
-        private MessageDialog.Result result = MessageDialog.Result.Cancel;
+        private Result result = Result.Cancel;
 
         static DialogViewModel()
         {
@@ -23,7 +24,7 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.Dialogs
         {
         }
 
-        public MessageDialog.Result Result
+        public Result Result
         {
             get => result;
             set
@@ -39,15 +40,15 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.Dialogs
         /// </summary>
         protected override void OnContentClosing()
         {
-            if (Result == MessageDialog.Result.None)
-                Result = MessageDialog.Result.Cancel;
+            if (Result == Result.None)
+                Result = Result.Cancel;
         }
 
         /// <summary>
         /// Returns Result as it stands once ShowCustomDialog returns, which assumes a modal,
         /// blocking show.
         /// </summary>
-        public MessageDialog.Result ShowDialog()
+        public Result ShowDialog()
         {
             MapsServices.GetService<Interfaces.Services.DialogService.IDialogService>().ShowCustomDialog(this);
             return Result;

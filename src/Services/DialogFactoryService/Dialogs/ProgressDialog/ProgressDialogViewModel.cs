@@ -4,6 +4,7 @@ using System.Windows.Input;
 using Maps.Common.Services;
 using Maps.Plugins.Interfaces;
 using Maps.Plugins.Interfaces.Services.DialogFactoryService.Dialogs.ProgressDialog;
+using Maps.Plugins.Interfaces.Services.DialogFactoryService.Dialogs.MessageDialog;
 using Maps.Plugins.Interfaces.Services.ViewLookupService;
 using Maps.Plugins.ViewModels;
 using Maps.Plugins.Views.Services.DialogFactoryService.Dialogs.ProgressDialog.Content;
@@ -119,7 +120,7 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.Dialogs.ProgressDialo
         /// </summary>
         private void SetResultToCancelAndClose()
         {
-            Result = MessageDialog.Result.None;
+            Result = Result.None;
             Cancel();
         }
 

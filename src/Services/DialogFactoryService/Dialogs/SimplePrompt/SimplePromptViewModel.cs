@@ -3,6 +3,7 @@ using System.Windows.Input;
 using Maps.Common.Services;
 using Maps.Common.Types;
 using Maps.Plugins.Interfaces.Services.DialogFactoryService.Dialogs;
+using Maps.Plugins.Interfaces.Services.DialogFactoryService.Dialogs.MessageDialog;
 using Maps.Plugins.Interfaces.Services.ViewLookupService;
 using Maps.Plugins.ViewModels;
 using Rendario.Applications.Common.Utils;
@@ -153,9 +154,9 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.Dialogs.SimplePrompt
             return null;
         }
 
-        private MessageDialog.Result result = MessageDialog.Result.None;
+        private Result result = Result.None;
 
-        public MessageDialog.Result Result
+        public Result Result
         {
             get => result;
             private set
@@ -175,7 +176,7 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.Dialogs.SimplePrompt
         /// </summary>
         private void Ok()
         {
-            Result = MessageDialog.Result.OK;
+            Result = Result.Ok;
             Close();
         }
 
