@@ -60,6 +60,7 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.FullscreenWindow
         private void DialogViewModel_Closing(object sender, EventArgs e)
         {
             closing = true;
+            ViewModel.SetClosed();
             // Unsubscribing first means later DataContext changes during teardown are never
             // treated as a new view model.
             DataContextChanged -= Dialog_DataContextChanged;
