@@ -11,6 +11,7 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.Dialogs.MessageDialog
     using Maps.Plugins.Interfaces.Services.ViewLookupService;
     using Maps.Plugins.ViewModels;
     using Maps.Plugins.Views.Services.DialogFactoryService.Dialogs.Buttons;
+    using Maps.Plugins.Views.Services.DialogFactoryService.Dialogs.MessageDialog.Contents;
 
     /// <summary>
     /// Message dialog whose body is a TContent view model shown through ViewSelector, with a button
@@ -40,6 +41,7 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.Dialogs.MessageDialog
             this.YesCommand = new MapsCommand(_ => this.SetResultAndClose(Result.Yes), nameof(this.YesCommand), false);
             this.NoCommand = new MapsCommand(_ => this.SetResultAndClose(Result.No), nameof(this.NoCommand), false);
             this.ToggleNotAgainCommand = new MapsCommand(_ => this.IsNotAgainChecked = !this.IsNotAgainChecked, nameof(this.ToggleNotAgainCommand), false);
+            this.CopyToClipboardCommand = new MapsCommand(_ => Clipboard.SetText(this.ContentMessage ?? string.Empty), nameof(this.CopyToClipboardCommand), false);
         }
 
         /// <summary>
@@ -52,6 +54,16 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.Dialogs.MessageDialog
         }
 
         public ICommand ToggleNotAgainCommand { get; protected set; }
+
+        public ICommand CopyToClipboardCommand { get; protected set; }
+
+        /// <summary>
+        /// The message that the content shows, which CopyToClipboardCommand copies.
+        /// </summary>
+        private string ContentMessage =>
+            (this.Content as ErrorDialogViewModel)?.Message
+            ?? (this.Content as SimpleMessageContentViewModel)?.FormattedMessage
+            ?? (this.Content as CustomImageMessageContentViewModel)?.Message;
 
         public ICommand NoCommand { get; protected set; }
 
@@ -128,7 +140,7 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.Dialogs.MessageDialog
 
         /// <summary>
         /// CancelOnly and Empty add no buttons; the Close preset binds CancelCommand, so it returns
-        /// Result.Cancel.
+        /// Result.Cancel. CloseClipboard adds a button that copies the message before that Close button.
         /// </summary>
         public void SetButtonPreset(ButtonPreset buttonPreset)
         {
@@ -153,6 +165,9 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.Dialogs.MessageDialog
                     this.Buttons.Add(new ButtonViewModel(this.NoCommand) { Text = "No", AutomationId = "MapsUIMapsUIIdentifiersDialogNoButton" });
                     this.Buttons.Add(new ButtonViewModel(this.CancelCommand) { Text = "Cancel", IsCancel = true, AutomationId = "MapsUIMapsUIIdentifiersDialogCancelButton" });
                     break;
+                case ButtonPreset.CloseClipboard:
+                    this.Buttons.Add(new ButtonViewModel(this.CopyToClipboardCommand) { Text = "Copy to clipboard", AutomationId = "MapsUIMapsUIIdentifiersDialogCopyToClipboardButton" });
+                    goto case ButtonPreset.Close;
                 case ButtonPreset.Close:
                     this.Buttons.Add(new ButtonViewModel(this.CancelCommand) { Text = "Close", IsCancel = true, AutomationId = "MapsUIMapsUIIdentifiersDialogCloseButton" });
                     break;

@@ -50,6 +50,7 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.Dialogs.MessageDialog
             {
                 this.message = value;
                 this.OnPropertyChanged(nameof(this.Message));
+                this.OnPropertyChanged(nameof(this.FormattedMessage));
             }
         }
 
@@ -68,6 +69,18 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.Dialogs.MessageDialog
             {
                 this.messageArgs = value;
                 this.OnPropertyChanged(nameof(this.MessageArgs));
+                this.OnPropertyChanged(nameof(this.FormattedMessage));
+            }
+        }
+
+        /// <summary>
+        /// The message with its arguments filled in; without arguments, the message as it is.
+        /// </summary>
+        public string FormattedMessage
+        {
+            get
+            {
+                return this.messageArgs == null || this.messageArgs.Length == 0 ? this.message : string.Format(this.message, this.messageArgs);
             }
         }
     }
