@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using Maps.Plugins.ViewModels.EdsAcquisitionsParameters;
 
 namespace Maps.Plugins.Views.Controls.EdsAcquisitionParameters
@@ -11,6 +12,12 @@ namespace Maps.Plugins.Views.Controls.EdsAcquisitionParameters
         public EdsElementsSelectionView()
         {
             InitializeComponent();
+            PeriodicTable.Fill(containingGrid, symbol =>
+            {
+                var button = new ToggleButton { Content = symbol, CommandParameter = symbol };
+                button.SetBinding(ButtonBase.CommandProperty, new Binding(nameof(EdsElementsSelectionViewModel.ToggleElementCommand)));
+                return button;
+            });
 
             DataContextChanged += (sender, args) =>
             {

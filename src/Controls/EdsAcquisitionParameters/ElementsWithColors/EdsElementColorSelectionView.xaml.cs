@@ -13,6 +13,7 @@ namespace Maps.Plugins.Views.Controls.EdsAcquisitionParameters.ElementsWithColor
         public EdsElementColorSelectionView()
         {
             InitializeComponent();
+            PeriodicTable.Fill(containingGrid, symbol => new ElementButton { Symbol = symbol });
 
             this.Loaded += (sender, args) =>
             {

@@ -6,7 +6,7 @@ namespace Maps.Plugins.Views.Controls.EdsAcquisitionParameters.ElementsWithColor
 {
     public partial class ElementButton : UserControl
     {
-        public static readonly DependencyProperty SymbolProperty = DependencyProperty.Register("Symbol", typeof(string), typeof(ElementButton), new FrameworkPropertyMetadata(""));
+        public static readonly DependencyProperty SymbolProperty = DependencyProperty.Register("Symbol", typeof(string), typeof(ElementButton), new FrameworkPropertyMetadata("", SymbolChanged));
         public string Symbol
         {
             get => (string)GetValue(SymbolProperty);
@@ -33,6 +33,18 @@ namespace Maps.Plugins.Views.Controls.EdsAcquisitionParameters.ElementsWithColor
                 ElementColorButton.SelectedColor = value;
                 if (IsChecked) { ElementColorButton.Visibility = Visibility.Visible; }
             }
+        }
+
+        /// <summary>
+        /// The symbol is the toggle button's content and command parameter, and the colour
+        /// button's symbol.
+        /// </summary>
+        private static void SymbolChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var elementButton = (ElementButton)d;
+            elementButton.ElementToggleButton.Content = e.NewValue;
+            elementButton.ElementToggleButton.CommandParameter = e.NewValue;
+            elementButton.ElementColorButton.Symbol = (string)e.NewValue;
         }
 
         public ElementButton()
