@@ -12,6 +12,7 @@ namespace Maps.Plugins.Views.Controls
         public StarsRatingControl()
         {
             InitializeComponent();
+            UpdateState();
         }
 
         public int Maximum
@@ -50,7 +51,7 @@ namespace Maps.Plugins.Views.Controls
                 );
 
         /// <summary>
-        /// Rebuilds the star images whenever the rating changes.
+        /// Rebuilds the star images whenever the rating or a star image changes.
         /// </summary>
         public static void ValueChangedCallBack(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -58,14 +59,14 @@ namespace Maps.Plugins.Views.Controls
         }
 
         /// <summary>
-        /// Changing FilledStar or EmptyStar does not rebuild the stars. The images appear only on
-        /// the next Maximum or Value change.
+        /// Changing FilledStar or EmptyStar rebuilds the stars, as Maximum and Value do.
         /// </summary>
         public static readonly DependencyProperty FilledStarProperty =
             DependencyProperty.Register(
                     "FilledStar",
                     typeof(ImageSource),
-                    typeof(StarsRatingControl)
+                    typeof(StarsRatingControl),
+                    new FrameworkPropertyMetadata(null, ValueChangedCallBack)
                 );
 
         public ImageSource FilledStar
@@ -78,7 +79,8 @@ namespace Maps.Plugins.Views.Controls
                     DependencyProperty.Register(
                             "EmptyStar",
                             typeof(ImageSource),
-                            typeof(StarsRatingControl)
+                            typeof(StarsRatingControl),
+                            new FrameworkPropertyMetadata(null, ValueChangedCallBack)
                         );
 
         public ImageSource EmptyStar
