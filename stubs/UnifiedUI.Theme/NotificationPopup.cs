@@ -1,10 +1,11 @@
 // Stand-in for UnifiedUI.Controls.NotificationPopup of the maker's UnifiedUI.Theme library: a small
-// borderless window that shows a message, raises Click when clicked and closes itself after its
-// display time.
+// borderless window that shows its title above a message, raises Click when clicked and closes
+// itself after its display time.
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
 
@@ -18,6 +19,8 @@ namespace UnifiedUI.Controls
 
 	public class NotificationPopup : Window
 	{
+		private readonly TextBlock titleText = new TextBlock { Margin = new Thickness(10, 10, 10, 0), FontWeight = FontWeights.Bold, TextWrapping = TextWrapping.Wrap };
+
 		private readonly TextBlock messageText = new TextBlock { Margin = new Thickness(10), TextWrapping = TextWrapping.Wrap };
 
 		public NotificationPopup()
@@ -28,7 +31,8 @@ namespace UnifiedUI.Controls
 			Topmost = true;
 			Width = 320;
 			Height = 120;
-			Content = messageText;
+			titleText.SetBinding(TextBlock.TextProperty, new Binding(nameof(Title)) { Source = this });
+			Content = new StackPanel { Children = { titleText, messageText } };
 			MouseLeftButtonUp += (sender, e) => Click?.Invoke(this, new RoutedEventArgs(ButtonBase.ClickEvent, this));
 			Loaded += (sender, e) =>
 			{
