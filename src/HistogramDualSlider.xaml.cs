@@ -414,7 +414,7 @@ namespace Maps.Plugins.Views
                 // A Maximum above the histogram's highest intensity would run past the last bin,
                 // so it is clamped.
                 if (maxBin > Histogram.NumBins - 1) maxBin = Histogram.NumBins - 1;
-                int numBinsToShow = maxBin - minBin;
+                int numBinsToShow = maxBin - minBin + 1;
 
                 int binAggregation = 1;
                 // A MaxBins of 0 means no limit, so every visible bin is drawn.

@@ -16,9 +16,8 @@ namespace Maps.Plugins.Views.Converters
     {
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            // The offset is found as ActualHeight × Value / range. It assumes a Minimum of 0,
-            // otherwise the position is shifted.
-            Func<Slider, double> getPosition = slider => slider.ActualHeight * (slider.Value / Math.Abs(slider.Maximum - slider.Minimum));
+            // The offset is found as ActualHeight × (Value - Minimum) / range.
+            Func<Slider, double> getPosition = slider => slider.ActualHeight * ((slider.Value - slider.Minimum) / Math.Abs(slider.Maximum - slider.Minimum));
             IEnumerable<double> yPoints = values
                 .Take(2)
                 .Cast<Slider>()

@@ -32,9 +32,9 @@ namespace Maps.Plugins.Views.Converters
 
 		public object ConvertBack(object value, System.Type targetType, object parameter, CultureInfo culture)
 		{
-			// Reference comparison: a boxed value that equals TrueValue but is a different
-			// instance falls through to UnsetValue.
-			if (TrueValue == value)
+			// Compared with Equals, as in Convert, so a boxed value that equals TrueValue gives
+			// EqualityObject even when it is a different instance.
+			if (Equals(TrueValue, value))
 			{
 				return EqualityObject;
 			}

@@ -179,9 +179,7 @@ namespace Maps.Plugins.Views.Converters
                 {
                     timeSpanString += string.Format("{0} {1}{2}", timeSpan.Minutes, minuteSuffix, timeSpan.Minutes == 1 ? string.Empty : pluralSuffix);
                 }
-                // This branch returns without Trim, so a zero minute part leaves a trailing space,
-                // for example "2 hours ".
-                return timeSpanString;
+                return timeSpanString.Trim();
             }
 
             if ((int)timeSpan.TotalMinutes > 0 && MaxDisplayedUnit >= TimeUnit.Minute)
@@ -193,9 +191,9 @@ namespace Maps.Plugins.Views.Converters
                 return timeSpanString.Trim();
             }
 
-            // Only seconds within the current minute are shown, so a span that falls through with
-            // the cap at Second loses its minutes.
-            return string.Format("{0} {1}{2}", timeSpan.Seconds, secondSuffix, timeSpan.Seconds == 1 ? string.Empty : pluralSuffix);
+            // The whole span is counted in seconds, so with the cap at Second 90 seconds shows as
+            // "90 seconds".
+            return string.Format("{0} {1}{2}", (int)timeSpan.TotalSeconds, secondSuffix, (int)timeSpan.TotalSeconds == 1 ? string.Empty : pluralSuffix);
         }
     }
 }

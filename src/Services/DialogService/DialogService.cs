@@ -92,9 +92,10 @@ namespace Maps.Plugins.Views.Services.DialogService
 		public MessageDialog.Result ShowMessage(string title, MessageDialog.ButtonPreset buttons, MessageDialog.DialogIcon dialogIcon, string message, params object[] messageArgs)
 		{
 			// Error icons are routed to the production error dialog with bug-report generation on
-			// and display off. The message arguments are dropped on this path.
+			// and display off. The message arguments are filled in first; without arguments the
+			// message stays as it is.
 			if (dialogIcon == MessageDialog.DialogIcon.Error)
-				return ShowError(title, message, null, buttons, true, false);
+				return ShowError(title, messageArgs == null || messageArgs.Length == 0 ? message : string.Format(message, messageArgs), null, buttons, true, false);
 
 			Log.Info($"Show Message dialog \"{title}\"");
 			var viewmodel = dialogFactory.CreateSimpleMessageBoxDialog(title, buttons, dialogIcon, message, messageArgs);

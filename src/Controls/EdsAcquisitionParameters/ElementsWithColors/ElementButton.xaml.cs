@@ -69,6 +69,11 @@ namespace Maps.Plugins.Views.Controls.EdsAcquisitionParameters.ElementsWithColor
                         ElementColorButton.Visibility = Visibility.Visible;
                     }
                 }
+                else
+                {
+                    ElementColorButton.IsChecked = false;
+                    ElementColorButton.Visibility = Visibility.Hidden;
+                }
             }
         }
 

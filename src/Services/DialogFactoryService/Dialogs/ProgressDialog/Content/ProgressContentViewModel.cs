@@ -55,6 +55,7 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.Dialogs.ProgressDialo
                     return;
                 description = value;
                 OnPropertyChanged(nameof(Description));
+                OnPropertyChanged(nameof(FormattedDescription));
             }
         }
 
@@ -67,8 +68,14 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.Dialogs.ProgressDialo
                     return;
                 descriptionArgs = value;
                 OnPropertyChanged(nameof(DescriptionArgs));
+                OnPropertyChanged(nameof(FormattedDescription));
             }
         }
+
+        /// <summary>
+        /// The description with its arguments filled in; without arguments, the description as it is.
+        /// </summary>
+        public string FormattedDescription => descriptionArgs == null || descriptionArgs.Length == 0 ? description : string.Format(description, descriptionArgs);
 
         public TimeSpan RemainingTimeEstimate
         {
