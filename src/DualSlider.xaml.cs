@@ -201,15 +201,20 @@ namespace Maps.Plugins.Views
                 ? new Thickness(0.0, 0.0, 8.0, 0.0)
                 : new Thickness(0.0, 8.0, 0.0, 0.0);
 
+            // The main axis goes back to Stretch, undoing the alignment of an earlier orientation.
             if (IsHorizontal)
             {
                 UpperSlider.VerticalAlignment = VerticalAlignment.Center;
                 LowerSlider.VerticalAlignment = VerticalAlignment.Center;
+                UpperSlider.HorizontalAlignment = HorizontalAlignment.Stretch;
+                LowerSlider.HorizontalAlignment = HorizontalAlignment.Stretch;
             }
             else
             {
                 UpperSlider.HorizontalAlignment = HorizontalAlignment.Center;
                 LowerSlider.HorizontalAlignment = HorizontalAlignment.Center;
+                UpperSlider.VerticalAlignment = VerticalAlignment.Stretch;
+                LowerSlider.VerticalAlignment = VerticalAlignment.Stretch;
             }
 
             // Before the first layout pass ActualWidth and ActualHeight are 0, which is why this
@@ -443,10 +448,10 @@ namespace Maps.Plugins.Views
 
             // Star sizes only need the right proportions; with Minimum 0, Maximum 100, SegmentMin
             // 20 and SegmentMax 60 the lengths are 2*, 4* and 4*. A segment that reaches outside
-            // the range yields a negative length, which GridLength rejects with an exception.
-            SegmentMinGridLength = new GridLength(10.0 * segmentMinDistance, GridUnitType.Star);
-            SegmentMaxGridLength = new GridLength(10.0 * (1.0 - segmentMaxDistance), GridUnitType.Star);
-            SegmentCentralGridLength = new GridLength(10.0 * (segmentMaxDistance - segmentMinDistance), GridUnitType.Star);
+            // the range would yield a negative length, which GridLength rejects, so it gives 0*.
+            SegmentMinGridLength = new GridLength(System.Math.Max(0.0, 10.0 * segmentMinDistance), GridUnitType.Star);
+            SegmentMaxGridLength = new GridLength(System.Math.Max(0.0, 10.0 * (1.0 - segmentMaxDistance)), GridUnitType.Star);
+            SegmentCentralGridLength = new GridLength(System.Math.Max(0.0, 10.0 * (segmentMaxDistance - segmentMinDistance)), GridUnitType.Star);
             
 
             // Offsets are relative to the segment, not the whole range, e.g. segment 20..60 with

@@ -456,8 +456,9 @@ namespace Maps.Plugins.Views
 
                     // Bins run from bottom to top: minBin sits at y = 1 and maxBin at y = 0. With
                     // minBin 0 and maxBin 4, bin 2 lands at y = 0.5. X is the normalized bin
-                    // height, and Stretch="Fill" scales the 0..1 box to the control.
-                    pc.Add(new System.Windows.Point(value, 1.0 - ((double)(i - minBin)) / ((double)(maxBin - minBin))));
+                    // height, and Stretch="Fill" scales the 0..1 box to the control. A single
+                    // bin divides by 1, not 0, and sits at y = 1.
+                    pc.Add(new System.Windows.Point(value, 1.0 - ((double)(i - minBin)) / ((double)Math.Max(1, maxBin - minBin))));
                 }
 
                 // Then one last one at top left
@@ -513,6 +514,11 @@ namespace Maps.Plugins.Views
                 // updated when orientation is re-applied, for example on Loaded.
                 ContentGrid.Width = this.ActualWidth;
                 ContentGrid.Height = double.NaN;
+
+                // Undoes the centring of an earlier horizontal layout, so the sliders span the
+                // height.
+                UpperSlider.VerticalAlignment = VerticalAlignment.Stretch;
+                LowerSlider.VerticalAlignment = VerticalAlignment.Stretch;
             }
             else
             {
@@ -608,10 +614,11 @@ namespace Maps.Plugins.Views
             // The three rows are star-sized in proportion to these fractions, with the top row
             // above the segment, the central row for the segment, and the bottom row below it. For
             // a segment of 20..60 on 0..100 the rows get 4*, 4* and 2*. The factor of 10 scales
-            // every row equally, so it leaves the ratios unchanged.
-            SegmentMinGridLength = new GridLength(10.0 * min, GridUnitType.Star);
-            SegmentMaxGridLength = new GridLength(10.0 * (1.0 - max), GridUnitType.Star);
-            SegmentCentralGridLength = new GridLength(10.0 * (max - min), GridUnitType.Star);
+            // every row equally, so it leaves the ratios unchanged. A segment that reaches outside
+            // the range would give a negative length, which GridLength rejects, so it gives 0*.
+            SegmentMinGridLength = new GridLength(Math.Max(0.0, 10.0 * min), GridUnitType.Star);
+            SegmentMaxGridLength = new GridLength(Math.Max(0.0, 10.0 * (1.0 - max)), GridUnitType.Star);
+            SegmentCentralGridLength = new GridLength(Math.Max(0.0, 10.0 * (max - min)), GridUnitType.Star);
 
 
             // The gradient offsets inside the segment are relative to the segment's own span. They

@@ -105,12 +105,16 @@ namespace Maps.Plugins.Views
 		}
 
 		/// <summary>
-		/// Handlers are attached here on every non-null assignment, so replacing one list with
-		/// another removes one and adds one subscription.
+		/// SelectionChanged is attached here on every non-null assignment, so replacing one list
+		/// with another removes one and adds one subscription; Unloaded and Loaded are attached
+		/// once.
 		/// </summary>
 		private static void ReSetSelectedItems(ListBox listBox)
 		{
+			listBox.Unloaded -= ListBox_Unloaded;
 			listBox.Unloaded += ListBox_Unloaded;
+			listBox.Loaded -= ListBox_Loaded;
+			listBox.Loaded += ListBox_Loaded;
 			listBox.SelectionChanged += ListBox_SelectionChanged;
 
       ListBox sharedListBox = listBox.GetValue(SharedListBoxProperty) as ListBox;
@@ -134,12 +138,23 @@ namespace Maps.Plugins.Views
     }
 
     /// <summary>
-    /// Unloading detaches only SelectionChanged; the Unloaded handler itself stays attached.
+    /// Unloading detaches only SelectionChanged; the Unloaded handler itself stays attached, and
+    /// ListBox_Loaded attaches SelectionChanged again.
     /// </summary>
     private static void ListBox_Unloaded(object sender, RoutedEventArgs e)
 		{
 			ListBox listBox = (ListBox)sender;
 			listBox.SelectionChanged -= ListBox_SelectionChanged;
+		}
+
+		private static void ListBox_Loaded(object sender, RoutedEventArgs e)
+		{
+			ListBox listBox = (ListBox)sender;
+			listBox.SelectionChanged -= ListBox_SelectionChanged;
+			if (GetSelectedItems(listBox) != null)
+			{
+				listBox.SelectionChanged += ListBox_SelectionChanged;
+			}
 		}
 
   }

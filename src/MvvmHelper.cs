@@ -19,9 +19,7 @@ namespace Maps.Plugins.Views
 			}
 			catch (Exception exc)
 			{
-				// With a null DataContext this logging line itself throws, so the exception
-				// escapes to the caller.
-				Log.Error(typeof(MvvmHelper), String.Format("A command with the name '{0}' was not found on object '{1}'", commandName, element.DataContext.GetType()), exc, "TryGetCommandOfDataContext");
+				Log.Error(typeof(MvvmHelper), String.Format("A command with the name '{0}' was not found on object '{1}'", commandName, element.DataContext?.GetType()), exc, "TryGetCommandOfDataContext");
 				return null;
 			}
 		}
@@ -38,7 +36,7 @@ namespace Maps.Plugins.Views
 			}
 			catch (Exception exc)
 			{
-				Log.Error(typeof(MvvmHelper), String.Format("A property with the name '{0}' was not found on object '{1}'", propertyName, element.DataContext.GetType()), exc, "TrySetPropertyOfDataContext");
+				Log.Error(typeof(MvvmHelper), String.Format("A property with the name '{0}' was not found on object '{1}'", propertyName, element.DataContext?.GetType()), exc, "TrySetPropertyOfDataContext");
 			}
 		}
 	}

@@ -98,7 +98,7 @@ namespace Maps.Plugins.Views
       }
 
       scrollViewer.ScrollChanged -= new ScrollChangedEventHandler(ScrollHandler);
-      _registeredScrollViewerList.Remove(scrollViewer);
+      _registeredScrollViewerList?.Remove(scrollViewer);
 
       return;
     }

@@ -30,9 +30,22 @@ namespace Maps.Plugins.Views
 
 		private static void OnIsSelectAllEnabled(DependencyObject sender, DependencyPropertyChangedEventArgs e)
 		{
-			// Before the template is applied the part lookup finds nothing, so in that case no
-			// handlers are attached.
 			var tb = GetTextbox(sender);
+
+			// Before the template is applied the part lookup finds nothing, so the lookup is
+			// repeated once the control has loaded.
+			var control = sender as Control;
+			if (tb == null && control != null && !control.IsLoaded)
+			{
+				RoutedEventHandler onLoaded = null;
+				onLoaded = (s, args) =>
+				{
+					control.Loaded -= onLoaded;
+					OnIsSelectAllEnabled(sender, e);
+				};
+				control.Loaded += onLoaded;
+				return;
+			}
 
 			// Only apply to TextBoxes
 			if (tb != null)

@@ -76,6 +76,8 @@ namespace Maps.Plugins.Views.Controls
         private static void ViewModelPropertyChangedCallback(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
             var viewSelector = (ViewSelector)dependencyObject;
+            // Another view model needs its own view, so the old view is dropped first.
+            viewSelector.ClearContent();
             viewSelector.SetNewContent();
         }
 
@@ -109,8 +111,7 @@ namespace Maps.Plugins.Views.Controls
         {
             if (this.ViewModel != null)
             {
-                // Existing content is kept, so changing ViewModel to another non-null value leaves
-                // the old view in place, with its old DataContext.
+                // Existing content is kept; a ViewModel change has already cleared it.
                 if (Content == null)
                 {
                     var view = viewService.GetView(ViewModel);

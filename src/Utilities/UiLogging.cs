@@ -182,8 +182,9 @@ namespace Maps.Plugins.Views.Utilities
         }
 
         /// <summary>
-        /// Copies every setting except the source, since a Binding may carry only one of Source,
-        /// ElementName and RelativeSource and setting two throws; the first one that is set wins.
+        /// Copies every setting, validation rules included, except the source, since a Binding may
+        /// carry only one of Source, ElementName and RelativeSource and setting two throws; the
+        /// first one that is set wins.
         /// </summary>
         private static Binding CloneBinding(Binding oldBinding)
         {
@@ -195,6 +196,7 @@ namespace Maps.Plugins.Views.Utilities
                 Converter = oldBinding.Converter,
                 ConverterCulture = oldBinding.ConverterCulture,
                 ConverterParameter = oldBinding.ConverterParameter,
+                Delay = oldBinding.Delay,
                 FallbackValue = oldBinding.FallbackValue,
                 IsAsync = oldBinding.IsAsync,
                 Mode = oldBinding.Mode,
@@ -208,8 +210,13 @@ namespace Maps.Plugins.Views.Utilities
                 UpdateSourceTrigger = oldBinding.UpdateSourceTrigger,
                 ValidatesOnDataErrors = oldBinding.ValidatesOnDataErrors,
                 ValidatesOnExceptions = oldBinding.ValidatesOnExceptions,
+                ValidatesOnNotifyDataErrors = oldBinding.ValidatesOnNotifyDataErrors,
                 XPath = oldBinding.XPath,
             };
+            foreach (var rule in oldBinding.ValidationRules)
+            {
+                newBinding.ValidationRules.Add(rule);
+            }
             if (oldBinding.Source != null)
             {
                 newBinding.Source = oldBinding.Source;

@@ -175,7 +175,8 @@ namespace Maps.Plugins.Views.Controls.EdsAcquisitionParameters.ElementsWithColor
 
         private void PopUp_Opened(object sender, System.EventArgs e)
         {
-            // Makes the next colour change start at full opacity with Alpha 100.
+            // Makes the next colour change while the popup is open start at full opacity with
+            // Alpha 100.
             IsReset = true;
             PopUp_OffsetUpdate(sender, null);
             newColorSelected = false;
@@ -264,6 +265,10 @@ namespace Maps.Plugins.Views.Controls.EdsAcquisitionParameters.ElementsWithColor
                 SelectedColor = initialColor;
                 Alpha = initialAlpha;
             }
+
+            // The reset armed by PopUp_Opened ends with the popup; only a swatch without a colour
+            // keeps it, as AlphaChanged sets it.
+            IsReset = Alpha == 0;
 
             // Without a colour the swatch is hidden, whatever the outcome.
             if (Alpha == 0)
