@@ -110,8 +110,9 @@ namespace Maps.Plugins.Views.Converters
                 catch (FormatException)
                 {
                 }
-                // Text that cannot be parsed, or that throws a FormatException, gives null.
-                return null;
+                // Text that cannot be parsed, or that throws a FormatException, is rejected and the
+                // source keeps its value.
+                return System.Windows.DependencyProperty.UnsetValue;
             }
             else
             {

@@ -87,10 +87,14 @@ namespace Maps.Plugins.Views.Converters
             if (value != null)
             {
                 string strValue = ((string)value);
-                // If the separator is missing, IndexOf returns -1 and Substring throws, so the
-                // text must contain " x ".
+                // The text must contain " x "; text without it is rejected and the source keeps its
+                // value.
                 int seperatorIndex = strValue.IndexOf(SEPERATOR_STR);
-                
+                if (seperatorIndex < 0)
+                {
+                    return System.Windows.DependencyProperty.UnsetValue;
+                }
+
                 string widthStr = strValue.Substring(0, seperatorIndex);
                 string heightStr = strValue.Substring(seperatorIndex + SEPERATOR_STR.Length);
 

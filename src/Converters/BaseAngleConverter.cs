@@ -37,7 +37,7 @@ namespace Maps.Plugins.Views.Converters
                 {
                     var strValue = (string)value;
                     // AllowDecimalPoint permits no sign or group separator, so "-5" fails and
-                    // gives null.
+                    // is rejected.
                     var newDoubleValue = double.Parse(strValue, NumberStyles.AllowDecimalPoint);
 
                     var angle = Angle.FromDegrees(newDoubleValue);
@@ -45,7 +45,7 @@ namespace Maps.Plugins.Views.Converters
                 }
                 catch (Exception)
                 {
-                    return null;
+                    return System.Windows.DependencyProperty.UnsetValue;
                 }
             }
 

@@ -39,7 +39,8 @@ namespace Maps.Plugins.Views.Converters
                     double newDoubleValue;
                     Length.LengthUnit lengthUnit;
 
-                    // A number typed without a unit is taken as micrometers.
+                    // A number typed without a unit is taken as micrometers; text that does not
+                    // match throws and is rejected.
                     ParseForValueAndUnit(strValue, out newDoubleValue, out lengthUnit);
 
                     if(lengthUnit==Length.LengthUnit.Empty)
@@ -52,7 +53,7 @@ namespace Maps.Plugins.Views.Converters
                 }
                 catch (Exception)
                 {
-                    return null;
+                    return System.Windows.DependencyProperty.UnsetValue;
                 }
             }
             
@@ -62,20 +63,19 @@ namespace Maps.Plugins.Views.Converters
         private void ParseForValueAndUnit(string value, out double parsedValue, out Length.LengthUnit lengthUnit)
         {
             // Parse number xxx.yy with units m (and mm, um, nm, pm)
-            Regex r = new Regex(@"^(\d+(.\d+)?)\s*(m|mm|µm|um|nm|pm|.*)$", RegexOptions.IgnoreCase);
+            Regex r = new Regex(@"^(\d+(\.\d+)?)\s*(m|mm|µm|um|nm|pm)?$", RegexOptions.IgnoreCase);
 
             // Match the regular expression pattern against a text string.
             Match m = r.Match(value);
 
-            // When the match fails, the result is 0 with an Empty unit, which the caller turns
-            // into 0 µm.
+            // When the match fails, a FormatException tells the caller to reject the text.
             double doubleValue = 0.0;
             Length.LengthUnit unit = Length.LengthUnit.Empty;
 
             if (m.Success)
             {
-                // Get double value
-                double.TryParse(m.Groups[1].Value, out doubleValue);
+                // Get double value; the pattern takes a dot as the decimal point in any culture.
+                double.TryParse(m.Groups[1].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out doubleValue);
 
                 // Get LengthUnit
                 string strUnit = m.Groups[3].Value;
@@ -86,9 +86,9 @@ namespace Maps.Plugins.Views.Converters
                 }
                 else
                 {
-                    // The switch is case-sensitive even though the regex ignores case, so "MM" is
-                    // read as micrometers.
-                    switch (strUnit)
+                    // The regex ignores case, so the unit is compared in lower case: "MM" is read
+                    // as millimeters.
+                    switch (strUnit.ToLowerInvariant())
                     {
                         case "m":
                             unit = Length.LengthUnit.Meters;
@@ -116,6 +116,10 @@ namespace Maps.Plugins.Views.Converters
                             break;
                     }
                 }
+            }
+            else
+            {
+                throw new FormatException("Not a length: " + value);
             }
 
             parsedValue = doubleValue;

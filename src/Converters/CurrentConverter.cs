@@ -85,7 +85,8 @@ namespace Maps.Plugins.Views.Converters
                 catch (FormatException)
                 {
                 }
-                return null;
+                // Text that cannot be read is rejected and the source keeps its value.
+                return System.Windows.DependencyProperty.UnsetValue;
             }
             else
             {

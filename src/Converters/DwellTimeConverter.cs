@@ -92,7 +92,8 @@ namespace Maps.Plugins.Views.Converters
             if (value != null)
             {
                 string strValue = ((string)value);
-                return Parse(strValue).Item1;
+                // Text that cannot be read is rejected and the source keeps its value.
+                return (object)Parse(strValue).Item1 ?? System.Windows.DependencyProperty.UnsetValue;
             }
             else
             {

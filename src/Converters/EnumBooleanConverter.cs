@@ -50,11 +50,11 @@ namespace Maps.Plugins.Views.Converters
                 return System.Windows.Data.Binding.DoNothing;
 
             // Unchecking does nothing, so only the checked option writes back. A parameter that
-            // joins several names with "|" is passed to Enum.Parse as it stands.
+            // joins several names with "|" writes back the first of them.
             if (value.Equals(false))
                 return System.Windows.Data.Binding.DoNothing; // do not change value
 
-            return Enum.Parse(targetType, parameterString);
+            return Enum.Parse(targetType, parameterString.Split('|')[0]);
         }
     }
 }

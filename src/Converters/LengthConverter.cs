@@ -97,14 +97,14 @@ namespace Maps.Plugins.Views.Converters
                 // Throws if the bound value is not a string.
                 String lengthString = (String)value;
 
-                return Parse(lengthString).Item1;
+                return (object)Parse(lengthString).Item1 ?? DependencyProperty.UnsetValue;
             }
 
             return null;
         }
 
         /// <summary>
-        /// Returns a pair of nulls when the text cannot be read, so ConvertBack then yields null.
+        /// Returns a pair of nulls when the text cannot be read, so ConvertBack then rejects it.
         /// </summary>
         private Tuple<Length, LinearUnit> Parse(String value)
         {

@@ -57,9 +57,8 @@ namespace Maps.Plugins.Views.Converters
                 var groups = lengthRegex.Split(lengthString);
                 double valueInMeter;
 
-                // Parsing uses the current culture, so with a comma decimal culture the dot
-                // inserted above may not be read as a decimal point.
-                if (groups.Length > 1 && double.TryParse(groups[1], out valueInMeter))
+                // The dot inserted above is read as the decimal point in any culture.
+                if (groups.Length > 1 && double.TryParse(groups[1], NumberStyles.Float, CultureInfo.InvariantCulture, out valueInMeter))
                 {
                     //Got value
                     double exponent;

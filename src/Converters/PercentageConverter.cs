@@ -34,12 +34,12 @@ namespace Maps.Plugins.Views.Converters
 
 				try
 				{
-					// Blank text gives zero; text that cannot be read gives null.
+					// Blank text gives zero; text that cannot be read is rejected.
 					return !string.IsNullOrWhiteSpace(strPct) ? new Percentage(strPct) : Percentage.Zero;
 				}
 				catch
 				{
-					return null;
+					return System.Windows.DependencyProperty.UnsetValue;
 				}
 			}
 			

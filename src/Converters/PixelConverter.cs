@@ -48,8 +48,7 @@ namespace Maps.Plugins.Views.Converters
 				index = strPix.IndexOf("gpx", StringComparison.OrdinalIgnoreCase);
 				if(index != -1)
 				{
-					// The multiplication is done in int, so large values wrap around without any
-					// error, e.g. "3 gpx".
+					// Products past the int range, e.g. "3 gpx", are rejected in ConvertValue.
 					return ConvertValue(strPix, index, 1000 * 1000 * 1000);
 				}
 
@@ -74,7 +73,8 @@ namespace Maps.Plugins.Views.Converters
 			int result;
 			if (Int32.TryParse(val, out result))
 			{
-				return result * order;
+				long pixels = (long)result * order;
+				return pixels >= Int32.MinValue && pixels <= Int32.MaxValue ? (object)(int)pixels : System.Windows.DependencyProperty.UnsetValue;
 			}
 
 			return null;

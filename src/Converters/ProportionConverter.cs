@@ -59,8 +59,8 @@ namespace Maps.Plugins.Views.Converters
                 if (match.Success && match.Groups.Count > 1 && match.Groups[1].Success)
                 {
                     // Uses the current culture, so a '.' or ',' matched above may not be read as a
-                    // decimal point.
-                    resultValue = Double.Parse(match.Groups[1].Value);
+                    // decimal point; then, as for any text that cannot be read, the result is 0.
+                    Double.TryParse(match.Groups[1].Value, out resultValue);
                     resultValue /= 100d;
                 }
 

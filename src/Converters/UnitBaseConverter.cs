@@ -57,9 +57,8 @@ namespace Maps.Plugins.Views.Converters
                     }
                 }
                 catch (FormatException) { }
-                // Returning null, and not DependencyProperty.UnsetValue, passes null on to the
-                // binding source.
-                return null; // couldn't parse, do not convert value
+                // UnsetValue, and not null, leaves the binding source as it is.
+                return System.Windows.DependencyProperty.UnsetValue; // couldn't parse, do not convert value
             }
             return null;
         }

@@ -67,7 +67,7 @@ namespace Maps.Plugins.Views.Converters
                     }
                 }
                 catch (FormatException) { }
-                return null; // couldn't parse, do not convert value
+                return System.Windows.DependencyProperty.UnsetValue; // couldn't parse, do not convert value
             }
             return null;
         }
