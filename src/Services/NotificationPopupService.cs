@@ -87,12 +87,16 @@ namespace Maps.Plugins.Views.Services
             Window mainWin = System.Windows.Application.Current.MainWindow;
             var targetScreen = Screen.FromHandle(new WindowInteropHelper(mainWin).Handle);
 
-            // Width and Height are read in Loaded, so the bottom-right corner position uses the
-            // popup's final size.
+            // The actual size is read in Loaded, so the bottom-right corner position uses the
+            // popup's final size. The working area is in device pixels and is turned into the
+            // device-independent units of Left and Top.
             popup.Loaded += (o, e) =>
             {
-                popup.Left = targetScreen.WorkingArea.Right - popup.Width;
-                popup.Top = targetScreen.WorkingArea.Bottom - popup.Height;
+                var workingArea = targetScreen.WorkingArea;
+                var bottomRight = PresentationSource.FromVisual(popup).CompositionTarget.TransformFromDevice
+                    .Transform(new System.Windows.Point(workingArea.Right, workingArea.Bottom));
+                popup.Left = bottomRight.X - popup.ActualWidth;
+                popup.Top = bottomRight.Y - popup.ActualHeight;
             };
 
             popup.Show();

@@ -125,9 +125,9 @@ namespace Maps.Plugins.Views.Services.ScreenSaverService
 
         private void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            // The timer is stopped while the check runs so Elapsed does not overlap itself. Each
-            // branch that leaves the screen saver shut restarts it; the closing handler restarts
-            // it after a close.
+            // The timer is stopped while the check runs so Elapsed does not overlap itself. The
+            // branches that show the screen saver or leave it as it is restart it; the closing
+            // handler restarts it after a close.
             timer?.Stop();
 
             lock (syncObject)
@@ -146,6 +146,10 @@ namespace Maps.Plugins.Views.Services.ScreenSaverService
                     viewerSuspend = viewerSuspendService.SuspendDrawing("Screen Saver");
 
                     DialogService.ShowCustomDialog(screenSaverViewModel);
+
+                    // Checking goes on while it shows, so the branch below closes it once the user
+                    // is active again.
+                    timer?.Start();
                 }
                 else if (screenSaverViewModel != null && (inactiveTime <= settings.ScreenSaverTimeout || JobDirector.State != JobState.Acquiring))
                 {
@@ -234,9 +238,11 @@ namespace Maps.Plugins.Views.Services.ScreenSaverService
 
                 settings.PropertyChanged -= Settings_PropertyChanged;
 
-                // StateChanged is not unsubscribed here, so JobDirector still holds this service
-                // after Dispose. The null-checked timer calls make that harmless.
+                // Every handler is removed, so neither JobDirector nor DialogService holds this
+                // service after Dispose.
+                JobDirector.StateChanged -= JobDirector_StateChanged;
                 DialogService.DialogShown -= DialogService_DialogShown;
+                DialogService.DialogClosed -= DialogService_DialogClosed;
             }
         }
     }

@@ -41,6 +41,12 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.FullscreenWindow
 
         private void Dialog_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            // A replaced view model can no longer close this window.
+            if (e.OldValue is IFullscreenWindowViewModel oldViewModel)
+            {
+                oldViewModel.Closing -= DialogViewModel_Closing;
+            }
+
             // The view model is read from the new DataContext; if it is already closing when it
             // arrives, the window closes rather than subscribing to its Closing event.
             if (ViewModel.IsClosing)
@@ -60,6 +66,8 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.FullscreenWindow
         private void DialogViewModel_Closing(object sender, EventArgs e)
         {
             closing = true;
+            // Removing the handler means the closed view model no longer keeps this window alive.
+            ((IWindowViewModelBase)sender).Closing -= DialogViewModel_Closing;
             ViewModel.SetClosed();
             // Unsubscribing first means later DataContext changes during teardown are never
             // treated as a new view model.

@@ -51,15 +51,20 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.Dialogs.Buttons
         /// </summary>
         private void tick(object state)
         {
-            // Truncating to whole seconds means the label shows 0 for the last fraction of a
-            // second before firing.
-            long countdown = (long)(startTime - DateTime.Now).TotalSeconds;
+            // Rounding up to whole seconds means the label shows 1 for the last second and the
+            // command fires only once the time is up.
+            long countdown = (long)Math.Ceiling((startTime - DateTime.Now).TotalSeconds);
             if (countdown <= 0)
             {
-                // The timer is dropped before executing so the command runs once; the final text
-                // still shows "[0s]".
-                timer.Dispose();
-                timer = null;
+                // Only the callback that takes the timer executes, so the command runs once even
+                // when several callbacks overlap, and never after Dispose; the final text still
+                // shows "[0s]".
+                var expiredTimer = Interlocked.Exchange(ref timer, null);
+                if (expiredTimer == null)
+                {
+                    return;
+                }
+                expiredTimer.Dispose();
                 Log.Info("Timout triggered button exucution of " + originalText);
                 Command.Execute(null);
             }
