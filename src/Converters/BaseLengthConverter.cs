@@ -110,10 +110,6 @@ namespace Maps.Plugins.Views.Converters
                         case "pm":
                             unit = Length.LengthUnit.Picometers;
                             break;
-
-                        default:
-                            unit = Length.LengthUnit.Micrometers;
-                            break;
                     }
                 }
             }
