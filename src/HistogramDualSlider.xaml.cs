@@ -83,10 +83,10 @@ namespace Maps.Plugins.Views
 
             // This runs alongside root_Loaded from the XAML. On load both handlers fire, and
             // together they refresh orientation, segments, gradient and points.
-            Loaded += DualSlider_Loaded;
+            Loaded += HistogramDualSlider_Loaded;
         }
 
-        private void DualSlider_Loaded(object sender, RoutedEventArgs e)
+        private void HistogramDualSlider_Loaded(object sender, RoutedEventArgs e)
         {
             UpdateGradient();
             UpdateHistogramPoints();

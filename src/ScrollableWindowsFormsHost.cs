@@ -72,7 +72,7 @@ namespace Maps.Plugins.Views
     {
       if (scrollViewer == null)
       {
-        throw new ArgumentNullException("scollViwer");
+        throw new ArgumentNullException(nameof(scrollViewer));
       }
 
       if (_registeredScrollViewerList == null)
@@ -94,7 +94,7 @@ namespace Maps.Plugins.Views
     {
       if (scrollViewer == null)
       {
-        throw new ArgumentNullException("scollViwer");
+        throw new ArgumentNullException(nameof(scrollViewer));
       }
 
       scrollViewer.ScrollChanged -= new ScrollChangedEventHandler(ScrollHandler);

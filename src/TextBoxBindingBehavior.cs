@@ -38,11 +38,11 @@ namespace Maps.Plugins.Views
 			// If this is not a multiline text box
 			if (control != null && ((control as TextBoxBase == null) || (((TextBoxBase)control).AcceptsReturn == false)))
 			{
-				var isSelectAllEnabled = (bool)e.NewValue;
+				var isEnabled = (bool)e.NewValue;
 
 				// Turning the property on twice subscribes twice, so each key press would update
 				// the binding twice.
-				if (isSelectAllEnabled)
+				if (isEnabled)
 				{
 					control.PreviewKeyDown += textBox_PreviewKeyDown;
 				}

@@ -43,9 +43,9 @@ namespace Maps.Plugins.Views
             var parent = VisualTreeHelper.GetParent(root);
             while (parent != null)
             {
-                var aT = parent as T;
-                if (aT != null)
-                    return aT;
+                var ancestor = parent as T;
+                if (ancestor != null)
+                    return ancestor;
                 parent = VisualTreeHelper.GetParent(parent);
             }
             return null;

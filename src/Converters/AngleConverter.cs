@@ -30,17 +30,17 @@ namespace Maps.Plugins.Views.Converters
                     if(parametersArray.Length>1) use360 = parametersArray[1].Trim().ToLower() == "use360";
                 }
 
-                double bias;
+                double degrees;
                 switch (value)
                 {
                     case Rendario.Types.Angle perseusAngle:
-                        bias = perseusAngle.GetValue(Rendario.Types.AngleUnit.Degrees);
+                        degrees = perseusAngle.GetValue(Rendario.Types.AngleUnit.Degrees);
                         break;
                     case Rendario.Common.Quantities.Angle commonAngle:
-                        bias = commonAngle.GetValue(AngleUnit.Degrees);
+                        degrees = commonAngle.GetValue(AngleUnit.Degrees);
                         break;
                     case Angle oldAngle:
-                        bias = oldAngle.Degrees;
+                        degrees = oldAngle.Degrees;
                         break;
                     default:
                         throw new ArgumentException("Unsupported angle type.");
@@ -48,12 +48,12 @@ namespace Maps.Plugins.Views.Converters
                 
                 // Folds angles into the range -180..180, so 270 becomes -90. Values above 540 or
                 // below -180 are not brought fully into that range.
-                if (bias > 180) bias -= 360;
+                if (degrees > 180) degrees -= 360;
                 // With use360 the range becomes 0..360 instead, so -90 becomes 270 and 190 becomes
                 // 190.
-                if (use360 && bias < 0) bias += 360;
+                if (use360 && degrees < 0) degrees += 360;
 
-                var converted = bias.ToString(format);
+                var converted = degrees.ToString(format);
                 return converted;
             }
 

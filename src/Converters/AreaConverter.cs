@@ -14,7 +14,7 @@ namespace Maps.Plugins.Views.Converters
         /// ConvertBack splits on exactly this text, so the displayed text and the typed text must
         /// both use it.
         /// </summary>
-        private const string SEPERATOR_STR = " x ";
+        private const string SEPARATOR_STR = " x ";
         
         /// <summary>
         /// Keeps the last used Length unit to enable the user to change only one value without also updating the unit.
@@ -47,10 +47,10 @@ namespace Maps.Plugins.Views.Converters
                 var xUnit = Parse(xStr).Item2;
                 var yUnit = Parse(yStr).Item2;
                 // When the two sides show different units, one is reformatted so that both share a
-                // unit. The value that CovertFirstUnitToSecond allows to move is the one changed.
+                // unit. The value that CanConvertFirstUnitToSecond allows to move is the one changed.
                 if (xUnit != yUnit)
                 {
-                    if (CovertFirstUnitToSecond(xUnit, yUnit))
+                    if (CanConvertFirstUnitToSecond(xUnit, yUnit))
                     {
                         xStr = area.Width.ToString("0.#", yUnit);
                         this.lastUsedUnit = yUnit;
@@ -67,7 +67,7 @@ namespace Maps.Plugins.Views.Converters
                     // without a unit.
                     this.lastUsedUnit = xUnit;
                 }
-                var retStr = xStr + SEPERATOR_STR + yStr;
+                var retStr = xStr + SEPARATOR_STR + yStr;
                 return retStr;
             }
 
@@ -89,14 +89,14 @@ namespace Maps.Plugins.Views.Converters
                 string strValue = ((string)value);
                 // The text must contain " x "; text without it is rejected and the source keeps its
                 // value.
-                int seperatorIndex = strValue.IndexOf(SEPERATOR_STR);
-                if (seperatorIndex < 0)
+                int separatorIndex = strValue.IndexOf(SEPARATOR_STR);
+                if (separatorIndex < 0)
                 {
                     return System.Windows.DependencyProperty.UnsetValue;
                 }
 
-                string widthStr = strValue.Substring(0, seperatorIndex);
-                string heightStr = strValue.Substring(seperatorIndex + SEPERATOR_STR.Length);
+                string widthStr = strValue.Substring(0, separatorIndex);
+                string heightStr = strValue.Substring(separatorIndex + SEPARATOR_STR.Length);
 
                 // A side that cannot be parsed gives a null length in the result.
                 Rendario.Types.Length widthLen = Parse(widthStr).Item1;
@@ -147,7 +147,7 @@ namespace Maps.Plugins.Views.Converters
         /// <param name="unit1">The first unit to check if it could be converted to a second</param>
         /// <param name="unit2">The second unit to check if the first one could be converted to it</param>
         /// <returns>True if <paramref name="unit1"/> could be converted into <paramref name="unit2"/></returns>
-        private bool CovertFirstUnitToSecond(Rendario.Types.LinearUnit unit1, Rendario.Types.LinearUnit unit2)
+        private bool CanConvertFirstUnitToSecond(Rendario.Types.LinearUnit unit1, Rendario.Types.LinearUnit unit2)
         {
             var retValue = false;
             // Only moves toward larger units are allowed, such as 500 nm shown as 0.5 µm.

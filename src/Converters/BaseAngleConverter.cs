@@ -18,11 +18,11 @@ namespace Maps.Plugins.Views.Converters
                 const string format = "0.00";
 
                 var baseAngle = (Angle)value;
-                double bias = baseAngle.Degrees;
+                double degrees = baseAngle.Degrees;
                 // A single shift by 360 maps -90 to 270. Values below -360 stay negative.
-                if (bias < 0) bias += 360;
+                if (degrees < 0) degrees += 360;
 
-                var converted = bias.ToString(format);
+                var converted = degrees.ToString(format);
                 return converted;
             }
 

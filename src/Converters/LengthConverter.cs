@@ -109,7 +109,7 @@ namespace Maps.Plugins.Views.Converters
         private Tuple<Length, LinearUnit> Parse(String value)
         {
             LinearUnit linear = null;
-            Length pix = null;
+            Length length = null;
             try
             {
                 // Group separators are turned into decimal separators so that either one can be
@@ -118,21 +118,21 @@ namespace Maps.Plugins.Views.Converters
                 value = value.Replace(CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator, CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
                 if (UnitBase<LinearUnit, Length>.ParseForValueAndUnit(value, out var val, out linear))
                 {
-                    pix = new Length(val, linear);
+                    length = new Length(val, linear);
                 }
 
                 //Add current length unit if no unit exists.
                 if (linear == null && !double.IsNaN(val))
                 {
                     linear = defaultUsedUnit;
-                    pix = new Length(val, linear);
+                    length = new Length(val, linear);
                 }
             }
             catch (FormatException)
             {
             }
 
-            return new Tuple<Length, LinearUnit>(pix, linear);
+            return new Tuple<Length, LinearUnit>(length, linear);
         }
 
         private void SetDefaultUnitFromParameter(string stringUnit)

@@ -55,40 +55,40 @@ namespace Maps.Plugins.Views.Converters
                 // Split on a full match returns an empty string, then the captured groups, then an
                 // empty string, so index 1 is the number and index 2 is the unit.
                 var groups = lengthRegex.Split(lengthString);
-                double valueInMeter;
+                double valueInUnit;
 
                 // The dot inserted above is read as the decimal point in any culture.
-                if (groups.Length > 1 && double.TryParse(groups[1], NumberStyles.Float, CultureInfo.InvariantCulture, out valueInMeter))
+                if (groups.Length > 1 && double.TryParse(groups[1], NumberStyles.Float, CultureInfo.InvariantCulture, out valueInUnit))
                 {
                     //Got value
-                    double exponent;
-                    String strExp = null;
+                    double factor;
+                    String strUnit = null;
 
                     if (groups.Length > 2)
-                        strExp = groups[2].ToLower();
+                        strUnit = groups[2].ToLower();
 
-                    if (string.IsNullOrEmpty(strExp))
-                        strExp = ParseParameters(parameter, DefaultUnitParameterPrefix);
+                    if (string.IsNullOrEmpty(strUnit))
+                        strUnit = ParseParameters(parameter, DefaultUnitParameterPrefix);
 
-                    switch (strExp?.ToLower())
+                    switch (strUnit?.ToLower())
                     {
-                        case "m": exponent = 1; break;
-                        case "cm": exponent = 0.01; break;
-                        case "mm": exponent = 0.001; break;
-                        case "µm": exponent = 0.000001; break;
-                        case "um": exponent = 0.000001; break;
-                        case "nm": exponent = 0.000000001; break;
+                        case "m": factor = 1; break;
+                        case "cm": factor = 0.01; break;
+                        case "mm": factor = 0.001; break;
+                        case "µm": factor = 0.000001; break;
+                        case "um": factor = 0.000001; break;
+                        case "nm": factor = 0.000000001; break;
                         // With no unit in the text or the parameter, the number is taken as
                         // micrometres.
-                        case null: exponent = 0.000001; break;
-                        case "": exponent = 0.000001; break;
+                        case null: factor = 0.000001; break;
+                        case "": factor = 0.000001; break;
                         default:
                             // Only a unit given as parameter can reach this branch, because the
                             // regex limits the units that can be typed.
-                            throw new ArgumentException("Unknown unit " + strExp);
+                            throw new ArgumentException("Unknown unit " + strUnit);
                     }
 
-                    return valueInMeter * exponent;
+                    return valueInUnit * factor;
                 }
             }
 

@@ -19,8 +19,8 @@ namespace Maps.Plugins.Views.Converters
         {
             if (value != null)
             {
-                TUnitType ul = (TUnitType)value;
-                return ul.ToString();
+                TUnitType unitValue = (TUnitType)value;
+                return unitValue.ToString();
             }
             // Null input yields a new default unit object, not a string.
             return new TUnitType();
@@ -42,18 +42,18 @@ namespace Maps.Plugins.Views.Converters
                     if (couldParse)
                     {
                         // parse succesful, return the value
-                        TUnitType convertedUnity = new TUnitType();
-                        convertedUnity.SetValue(convertedValue, unitClass);
-                        return convertedUnity;
+                        TUnitType parsedValue = new TUnitType();
+                        parsedValue.SetValue(convertedValue, unitClass);
+                        return parsedValue;
                     }
                     // Text with no recognised unit but a valid number takes the type's
                     // DefaultUnit.
                     if (unitClass == null && !Double.IsNaN(convertedValue))
                     {
                         // parse succesful without an unit, set it to default
-                        TUnitType convertedUnity = new TUnitType();
-                        convertedUnity.SetValue(convertedValue, convertedUnity.DefaultUnit);
-                        return convertedUnity;
+                        TUnitType parsedValue = new TUnitType();
+                        parsedValue.SetValue(convertedValue, parsedValue.DefaultUnit);
+                        return parsedValue;
                     }
                 }
                 catch (FormatException) { }

@@ -19,20 +19,20 @@ namespace Maps.Plugins.Views.Converters
         {
             if (value is Volt)
             {
-                Volt ul = (Volt)value;
-                return ul.ToString("0.#");
+                Volt volt = (Volt)value;
+                return volt.ToString("0.#");
             }
 
             // Sequences return a list of strings, for use as items of a list control.
             if (value is IEnumerable<Volt>)
             {
-                List<string> VoltCollection = new List<string>();
-                IEnumerable<Volt> VoltCollections = value as IEnumerable<Volt>;
-                foreach (Volt Volts in VoltCollections)
+                List<string> convertedValues = new List<string>();
+                IEnumerable<Volt> voltValues = value as IEnumerable<Volt>;
+                foreach (Volt volt in voltValues)
                 {
-                    VoltCollection.Add(Volts.ToString("0.#"));
+                    convertedValues.Add(volt.ToString("0.#"));
                 }
-                return VoltCollection;
+                return convertedValues;
             }
 
             // Anything else, including null, shows as empty text.

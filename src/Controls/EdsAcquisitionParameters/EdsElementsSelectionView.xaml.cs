@@ -21,10 +21,10 @@ namespace Maps.Plugins.Views.Controls.EdsAcquisitionParameters
 
             DataContextChanged += (sender, args) =>
             {
-                var ds = DataContext as EdsElementsSelectionViewModel;
-                if (ds != null)
+                var viewModel = DataContext as EdsElementsSelectionViewModel;
+                if (viewModel != null)
                 {
-                    RestoreButtons(ds.SelectedElements);
+                    RestoreButtons(viewModel.SelectedElements);
                 }
             };
         }
@@ -38,10 +38,10 @@ namespace Maps.Plugins.Views.Controls.EdsAcquisitionParameters
             var elementButtons = new Dictionary<string, ToggleButton>();
             foreach (var child in containingGrid.Children)
             {
-                var test1 = child as ToggleButton;
-                if (test1 != null && test1.IsEnabled)
+                var toggleButton = child as ToggleButton;
+                if (toggleButton != null && toggleButton.IsEnabled)
                 {
-                    elementButtons.Add((string) test1.Content, test1);
+                    elementButtons.Add((string) toggleButton.Content, toggleButton);
                 }
             }
 

@@ -17,12 +17,12 @@ namespace Maps.Plugins.Views.Controls.EdsAcquisitionParameters.ElementsWithColor
 
             this.Loaded += (sender, args) =>
             {
-                var ds = DataContext as EdsElementColorSelectionViewModel;
-                if (ds != null)
+                var viewModel = DataContext as EdsElementColorSelectionViewModel;
+                if (viewModel != null)
                 {
                     // Uses Loaded rather than DataContextChanged, so a DataContext set after
                     // loading does not restore the buttons.
-                    RestoreButtons(ds.SelectedElements, ds.ElementColors, ds.DisabledElements);
+                    RestoreButtons(viewModel.SelectedElements, viewModel.ElementColors, viewModel.DisabledElements);
                 }
             };
         }

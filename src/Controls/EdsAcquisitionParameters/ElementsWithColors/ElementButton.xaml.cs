@@ -52,7 +52,7 @@ namespace Maps.Plugins.Views.Controls.EdsAcquisitionParameters.ElementsWithColor
             InitializeComponent();
             ElementToggleButton.Click += ElementToggleButton_Click;
             ElementToggleButton.MouseRightButtonUp += ElementToggleButton_MouseRightButtonUp;
-            MouseLeftButtonUp += ElementColorButton_MouseLeftButtonUp;
+            MouseLeftButtonUp += ElementButton_MouseLeftButtonUp;
         }
         
         private void ElementToggleButton_Click(object sender, RoutedEventArgs e)
@@ -93,7 +93,7 @@ namespace Maps.Plugins.Views.Controls.EdsAcquisitionParameters.ElementsWithColor
         /// A left click anywhere on this control deselects the element and runs the same command to
         /// report the change.
         /// </summary>
-        private void ElementColorButton_MouseLeftButtonUp(object sender, RoutedEventArgs e)
+        private void ElementButton_MouseLeftButtonUp(object sender, RoutedEventArgs e)
         {
             ElementToggleButton.IsChecked = false;
             ElementToggleButton.Command.Execute(ElementToggleButton.CommandParameter);

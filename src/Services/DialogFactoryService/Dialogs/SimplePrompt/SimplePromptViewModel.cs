@@ -28,11 +28,11 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.Dialogs.SimplePrompt
 
         public SimplePromptViewModel()
         {
-            PropertyChanged += SimplePromptDialogViewModel_PropertyChanged;
+            PropertyChanged += SimplePromptViewModel_PropertyChanged;
             OkCommand = new MapsCommand(_ => Ok(), nameof(OkCommand), false);
         }
 
-        private void SimplePromptDialogViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        private void SimplePromptViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Any other property change recomputes OK availability; skipping IsOkEnabled itself
             // stops the handler from re-entering on its own notification.
