@@ -48,7 +48,7 @@ namespace Maps.Plugins.Views
         public static readonly DependencyProperty MaxOffsetProperty = DependencyProperty.Register("MaxOffset", typeof(double), typeof(HistogramDualSlider), new UIPropertyMetadata(1.0));
         public static readonly DependencyProperty ValueMinColorProperty = DependencyProperty.Register("ValueMinColor", typeof(Color), typeof(HistogramDualSlider), new UIPropertyMetadata(Colors.Black));
         public static readonly DependencyProperty ValueMaxColorProperty = DependencyProperty.Register("ValueMaxColor", typeof(Color), typeof(HistogramDualSlider), new UIPropertyMetadata(Colors.White));
-        public static readonly DependencyProperty LutNameProperty = DependencyProperty.Register("LutName", typeof(string), typeof(HistogramDualSlider), new UIPropertyMetadata((PropertyChangedCallback)null));
+        public static readonly DependencyProperty LutNameProperty = DependencyProperty.Register("LutName", typeof(string), typeof(HistogramDualSlider), new UIPropertyMetadata(null));
 
         public static readonly DependencyProperty SegmentVisibleProperty = DependencyProperty.Register("SegmentVisible", typeof(bool), typeof(HistogramDualSlider), new UIPropertyMetadata(false));
         public static readonly DependencyProperty SegmentMinColorProperty = DependencyProperty.Register("SegmentMinColor", typeof(Color), typeof(HistogramDualSlider), new UIPropertyMetadata(Colors.Blue));
@@ -458,7 +458,7 @@ namespace Maps.Plugins.Views
                     // minBin 0 and maxBin 4, bin 2 lands at y = 0.5. X is the normalized bin
                     // height, and Stretch="Fill" scales the 0..1 box to the control. A single
                     // bin divides by 1, not 0, and sits at y = 1.
-                    pc.Add(new System.Windows.Point(value, 1.0 - ((double)(i - minBin)) / ((double)Math.Max(1, maxBin - minBin))));
+                    pc.Add(new System.Windows.Point(value, 1.0 - ((double)(i - minBin)) / Math.Max(1, maxBin - minBin)));
                 }
 
                 // Then one last one at top left

@@ -53,8 +53,7 @@ namespace Maps.Plugins.Views.Converters
                 // 190.
                 if (use360 && degrees < 0) degrees += 360;
 
-                var converted = degrees.ToString(format);
-                return converted;
+                return degrees.ToString(format);
             }
 
             return string.Empty;
@@ -76,13 +75,11 @@ namespace Maps.Plugins.Views.Converters
                         Rendario.Types.AngleUnit angleUnit;
                         if (Rendario.Types.Angle.ParseForValueAndUnit(strValue, out angleValue, out angleUnit))
                         {
-                            var parsedValue = new Rendario.Types.Angle(angleValue, angleUnit);
-                            return parsedValue;
+                            return new Rendario.Types.Angle(angleValue, angleUnit);
                         }
                         else if (angleUnit == null && !double.IsNaN(angleValue))
                         {
-                            var parsedValue = new Rendario.Types.Angle(angleValue, Rendario.Types.AngleUnit.Degrees);
-                            return parsedValue;
+                            return new Rendario.Types.Angle(angleValue, Rendario.Types.AngleUnit.Degrees);
                         }
                     }
                     else if (targetType == typeof(Rendario.Common.Quantities.Angle))
@@ -96,8 +93,7 @@ namespace Maps.Plugins.Views.Converters
                     }
                     else if (targetType == typeof(Angle))
                     {
-                        bool res = Angle.TryParse(strValue, Angle.AngleUnit.Deg, out var parsedValue);
-                        if (res)
+                        if (Angle.TryParse(strValue, Angle.AngleUnit.Deg, out var parsedValue))
                         {
                             return parsedValue;
                         }

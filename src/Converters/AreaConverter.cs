@@ -67,8 +67,7 @@ namespace Maps.Plugins.Views.Converters
                     // without a unit.
                     this.lastUsedUnit = xUnit;
                 }
-                var retStr = xStr + SEPARATOR_STR + yStr;
-                return retStr;
+                return xStr + SEPARATOR_STR + yStr;
             }
 
             return string.Empty;

@@ -22,8 +22,7 @@ namespace Maps.Plugins.Views.Converters
                 // A single shift by 360 maps -90 to 270. Values below -360 stay negative.
                 if (degrees < 0) degrees += 360;
 
-                var converted = degrees.ToString(format);
-                return converted;
+                return degrees.ToString(format);
             }
 
             return string.Empty;
@@ -40,8 +39,7 @@ namespace Maps.Plugins.Views.Converters
                     // is rejected.
                     var newDoubleValue = double.Parse(strValue, NumberStyles.AllowDecimalPoint);
 
-                    var angle = Angle.FromDegrees(newDoubleValue);
-                    return angle;
+                    return Angle.FromDegrees(newDoubleValue);
                 }
                 catch (Exception)
                 {

@@ -21,8 +21,7 @@ namespace Maps.Plugins.Views.Converters
                 if(!value.Equals(Rendario.Applications.Perseus.Base.Types.Length.Empty) || ShowZeroValue)
                 {
                     var length = (Rendario.Applications.Perseus.Base.Types.Length)value;
-                    var convertedLen = length.ToString();
-                    return convertedLen;
+                    return length.ToString();
                 }
             }
 
@@ -48,8 +47,7 @@ namespace Maps.Plugins.Views.Converters
                         lengthUnit = Length.LengthUnit.Micrometers;                        
                     }
 
-                    var parsedValue = new Rendario.Applications.Perseus.Base.Types.Length(newDoubleValue, lengthUnit);
-                    return parsedValue;
+                    return new Rendario.Applications.Perseus.Base.Types.Length(newDoubleValue, lengthUnit);
                 }
                 catch (Exception)
                 {

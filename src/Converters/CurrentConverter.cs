@@ -29,8 +29,7 @@ namespace Maps.Plugins.Views.Converters
                 var amps = (Rendario.Types.Ampere)value;
                 // "0.##" keeps up to two decimals in whatever unit Ampere.ToString chooses, for
                 // example 3.1 nA.
-                var retStr = amps.ToString("0.##");
-                return retStr;
+                return amps.ToString("0.##");
             }
             else if (value is IEnumerable<Rendario.Types.Ampere>)
             {
@@ -72,14 +71,12 @@ namespace Maps.Plugins.Views.Converters
                     AmpereUnit unit;
                     if (Ampere.ParseForValueAndUnit(strValue, out amount, out unit))
                     {
-                        var parsedValue = new Ampere(amount, unit);
-                        return parsedValue;
+                        return new Ampere(amount, unit);
                     }
                     else if (unit == null && !double.IsNaN(amount))
                     {
                         // cannot parse "(value), (unit)" just take value in picoamps
-                        var parsedValue = new Ampere(amount, AmpereUnit.Picoamp);
-                        return parsedValue;
+                        return new Ampere(amount, AmpereUnit.Picoamp);
                     }
                 }
                 catch (FormatException)

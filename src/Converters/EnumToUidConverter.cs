@@ -9,8 +9,7 @@ namespace Maps.Plugins.Views.Converters
             // Uses the short type name, so a value of two enums with the same name in different
             // namespaces yields the same uid, e.g. "Enum_Mode_Fast".
             string enumType = enumValue.GetType().Name;
-            string ret = String.Format("Enum_{0}_{1}", enumType, enumValue);
-            return ret;
+            return String.Format("Enum_{0}_{1}", enumType, enumValue);
         }
     }
 }

@@ -15,11 +15,10 @@ namespace Maps.Plugins.Views.Converters
             // value and uid pairs for item sources.
             if (value is IEnumerable enumerable)
             {
-                var list = enumerable
+                return enumerable
                     .Cast<object>()
                     .Select(e => new EnumViewModel { EnumValue = e, EnumUid = GetEnumUid(e) })
                     .ToList();
-                return list;
             }
 
             if (value is Enum)

@@ -74,7 +74,7 @@ namespace Maps.Plugins.Views.Converters
 			if (Int32.TryParse(val, out result))
 			{
 				long pixels = (long)result * order;
-				return pixels >= Int32.MinValue && pixels <= Int32.MaxValue ? (object)(int)pixels : System.Windows.DependencyProperty.UnsetValue;
+				return pixels >= Int32.MinValue && pixels <= Int32.MaxValue ? (int)pixels : System.Windows.DependencyProperty.UnsetValue;
 			}
 
 			return null;

@@ -25,8 +25,7 @@ namespace Maps.Plugins.Views.Converters
             {
                 // A proportion of 0.25 shows as "25%", formatted with the current culture and with
                 // no rounding.
-                String strPixelSize = ((100 * prop).ToString()) + "%";
-                return strPixelSize;
+                return ((100 * prop).ToString()) + "%";
             }
 
             if (value is IEnumerable<double> props)

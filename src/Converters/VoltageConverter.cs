@@ -56,14 +56,12 @@ namespace Maps.Plugins.Views.Converters
                     if (couldParse)
                     {
                         // parse succesful, return the value
-                        Volt convertedUnity = new Volt(convertedValue, unitClass);
-                        return convertedUnity;
+                        return new Volt(convertedValue, unitClass);
                     }
                     else if (unitClass == null && !Double.IsNaN(convertedValue))
                     {
                         // parse succesful without an unit, set it to kilovolts
-                        Volt convertedUnity = new Volt(convertedValue, VoltUnit.Kilovolts);
-                        return convertedUnity;
+                        return new Volt(convertedValue, VoltUnit.Kilovolts);
                     }
                 }
                 catch (FormatException) { }

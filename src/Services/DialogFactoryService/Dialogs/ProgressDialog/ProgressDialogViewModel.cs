@@ -156,7 +156,7 @@ namespace Maps.Plugins.Views.Services.DialogFactoryService.Dialogs.ProgressDialo
         /// </summary>
         public new TContent Content
         {
-            get => (TContent) (object) base.Content;
+            get => (TContent) base.Content;
             set => base.Content = value;
         }
         #region IDisposable Support
