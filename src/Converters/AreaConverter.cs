@@ -101,7 +101,7 @@ namespace Maps.Plugins.Views.Converters
                 Rendario.Types.Length widthLen = Parse(widthStr).Item1;
                 Rendario.Types.Length heightLen = Parse(heightStr).Item1;
 
-                return new Rendario.Types.SizeLength(widthLen, heightLen); ;
+                return new Rendario.Types.SizeLength(widthLen, heightLen);
             }
             else
             {

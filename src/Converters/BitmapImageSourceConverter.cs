@@ -54,7 +54,7 @@ namespace Maps.Plugins.Views.Converters
                 // because the decoded image may still read from it.
                 memoryStream.Position = 0;
 
-                return ConvertFrom(null, culture, memoryStream); ;
+                return ConvertFrom(null, culture, memoryStream);
             }
 
             // Non-bitmap values give null rather than being passed to the base converter.

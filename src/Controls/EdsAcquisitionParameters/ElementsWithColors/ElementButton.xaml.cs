@@ -11,7 +11,9 @@ namespace Maps.Plugins.Views.Controls.EdsAcquisitionParameters.ElementsWithColor
         {
             get => (string)GetValue(SymbolProperty);
             set => SetValue(SymbolProperty, value);
-        }        public bool IsChecked
+        }
+
+        public bool IsChecked
         {
             // A null (indeterminate) toggle state counts as unchecked.
             get => ElementToggleButton.IsChecked != null && ElementToggleButton.IsChecked.Value;
